@@ -57,7 +57,7 @@ namespace SeedsAndCircuits.Mods
 
     public abstract class Mod
     {
-        // The host first.
+        // The world's peers, host first.
         internal static readonly List<Mod> s_World = [];
 
         private readonly Dictionary<string, Action<ModMessage>> _handlers = [];
