@@ -1,4 +1,3 @@
-using HelloMod;
 using SeedsAndCircuits;
 using SeedsAndCircuits.DebugConsole;
 using SeedsAndCircuits.Inventory;
@@ -128,7 +127,7 @@ namespace HelloMod
         {
             if (s_Instance == null || !s_Instance.IsServer)
                 return "Only the host can spawn beacons.";
-            Transform player = SeedsAndCircuits.DebugConsole.DebugConsole.FindPlayer();
+            Transform player = DebugConsole.FindPlayer();
             if (player == null) return "No player.";
             // One unit up from the player: a player at (0, 10, 0) gets a beacon centred at (0, 11,
             // 0).
