@@ -129,8 +129,8 @@ namespace HelloMod
                 return "Only the host can spawn beacons.";
             Transform player = DebugConsole.FindPlayer();
             if (player == null) return "No player.";
-            // One unit up from the player: a player at (0, 10, 0) gets a beacon centred at (0, 11,
-            // 0).
+            // One unit up from the player: a player at (0, 10, 0) gets a beacon centred at
+            // (0, 11, 0).
             s_Instance.SpawnNetworkPrefab(
                 "beacon", player.position + Vector3.up, Quaternion.identity);
             return "Beacon placed.";
